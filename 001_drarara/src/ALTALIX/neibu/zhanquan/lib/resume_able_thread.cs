@@ -177,8 +177,8 @@ namespace ALTALIX.neibu.zhanquan.lib
                         if (url_t2.Rows.Count > 0)
                         {
                            
-                            f2.zz_exe_Sql_noquery("delete from  fd_innerlinks where link_from_url_id='" + sql_esc(url_t2.Rows[0]["url"].ToString()) + "'");
-                            f2.zz_exe_Sql_noquery("delete from  fd_innerlinks where ur_id='" + sql_esc(url_t2.Rows[0]["url"].ToString()) + "'");
+                            f2.zz_exe_Sql_noquery("delete from  fd_innerlinks where link_from_url_id='" + sql_esc(url_t2.Rows[0]["id"].ToString()) + "'");
+                            f2.zz_exe_Sql_noquery("delete from  fd_innerlinks where ur_id='" + sql_esc(url_t2.Rows[0]["id"].ToString()) + "'");
                            
                         }
 
@@ -189,20 +189,20 @@ namespace ALTALIX.neibu.zhanquan.lib
                            
                             string TARGET_DIR = Application.StartupPath + @"\..\index\";
 
-                            // IndexReader.DeleteDocuments needs the index write lock, so any lock
-                            // already on the directory is removed first.
-                            if (IndexWriter.IsLocked(TARGET_DIR))
+                            // The IndexWriter needs the index write lock, so any lock already on
+                            // the directory is removed first.
+                            Lucene.Net.Store.Directory dire2 = Lucene.Net.Store.FSDirectory.Open(TARGET_DIR);
+                            if (IndexWriter.IsLocked(dire2))
                             {
-                                Lucene.Net.Store.Directory dire2 = Lucene.Net.Store.FSDirectory.GetDirectory(TARGET_DIR);
                                 IndexWriter.Unlock(dire2); 
                             }
 
 
-                            IndexReader reader = IndexReader.Open(TARGET_DIR);
+                            IndexWriter writer = new IndexWriter(dire2, new IndexWriterConfig(Lucene.Net.Util.LuceneVersion.LUCENE_48, null) { OpenMode = OpenMode.APPEND });
                             // Index documents carry the fd_infopages id in field "id".
                             Term dterm = new Term("id", d404p.Rows[i_cur_row_index]["id"].ToString());
-                            reader.DeleteDocuments(dterm);
-                            reader.Close();
+                            writer.DeleteDocuments(dterm);
+                            writer.Dispose();
                         }
                         catch { }
                         }
@@ -432,16 +432,16 @@ namespace ALTALIX.neibu.zhanquan.lib
                                 lock (resume_able_thread.lockHelper3)
                                 {
                                     string TARGET_DIR = Application.StartupPath + @"\..\index\";
-                                    IndexReader reader = IndexReader.Open(TARGET_DIR);
-                                    if (IndexWriter.IsLocked(TARGET_DIR))
+                                    Lucene.Net.Store.Directory dire2 = Lucene.Net.Store.FSDirectory.Open(TARGET_DIR);
+                                    if (IndexWriter.IsLocked(dire2))
                                     {
-                                        Lucene.Net.Store.Directory dire2 = Lucene.Net.Store.FSDirectory.GetDirectory(TARGET_DIR);
                                         IndexWriter.Unlock(dire2); 
                                     }
+                                    IndexWriter writer = new IndexWriter(dire2, new IndexWriterConfig(Lucene.Net.Util.LuceneVersion.LUCENE_48, null) { OpenMode = OpenMode.APPEND });
                                     
                                     Term dterm = new Term("webid", dwebs.Rows[i_cur_row_index]["id"].ToString());
-                                    reader.DeleteDocuments(dterm);
-                                    reader.Close();
+                                    writer.DeleteDocuments(dterm);
+                                    writer.Dispose();
                                 }
                             }
                             catch { }
