@@ -18,7 +18,6 @@ namespace drarara.lib
         public string GetRemoteHtmlCode(string url)
         {
             HttpWebRequest req = (HttpWebRequest)WebRequest.Create(url);
-            req.Timeout = 30000;
             using (HttpWebResponse res = (HttpWebResponse)req.GetResponse())
             using (MemoryStream ms = new MemoryStream())
             {
