@@ -27,6 +27,10 @@ namespace drarara_tests
             Assert.False(rules.is_jiaoyou_web_title3s("软件公司"));
             Assert.True(rules.is_jiaoyou_web_title3aa("sns论坛"));
             Assert.False(rules.is_jiaoyou_web_title3aa("sns社区"));
+            Assert.False(rules.is_shangji_web_title("致富商机搜索"));
+            Assert.False(rules.is_ff_web_title("二手房搜索"));
+            Assert.False(rules.is_dz_web_title("打折网搜索"));
+            Assert.False(rules.is_job_web_title112zhaopin_ss("招聘搜索"));
         }
 
         [Fact]

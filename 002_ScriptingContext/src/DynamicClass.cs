@@ -19,7 +19,10 @@ namespace ScriptingContext
         
         public Boolean is_shangji_web_title(String inn)
         {
-          inn.IndexOf("搜索");
+          if (inn.IndexOf("搜索") != -1)
+          {
+              return false;
+          }
           if (inn.IndexOf("下载") != -1)
           {
               return false;
@@ -34,7 +37,10 @@ namespace ScriptingContext
         
         public Boolean is_ff_web_title(String inn)
         {
-          inn.IndexOf("搜索");
+          if (inn.IndexOf("搜索") != -1)
+          {
+              return false;
+          }
           if (inn.IndexOf("下载") != -1)
           {
               return false;
@@ -49,7 +55,10 @@ namespace ScriptingContext
         
         public Boolean is_dz_web_title(String inn)
         {
-          inn.IndexOf("搜索");
+          if (inn.IndexOf("搜索") != -1)
+          {
+              return false;
+          }
           if (inn.IndexOf("下载") != -1)
           {
               return false;
@@ -64,7 +73,10 @@ namespace ScriptingContext
         
         public Boolean is_job_web_title112zhaopin_ss(String inn)
         {
-          inn.IndexOf("搜索");
+          if (inn.IndexOf("搜索") != -1)
+          {
+              return false;
+          }
           // Forum titles are rejected even when they contain job keywords.
           if (inn.IndexOf("论坛") != -1)
           {
