@@ -100,7 +100,7 @@ namespace drarara_tests
             }
         }
 
-        static Lucene.Net.Store.Directory index_dir()
+        public static Lucene.Net.Store.Directory index_dir()
         {
             return Lucene.Net.Store.FSDirectory.Open(Application.StartupPath + @"\..\index\");
         }

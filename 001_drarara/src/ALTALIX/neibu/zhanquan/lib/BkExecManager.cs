@@ -125,6 +125,8 @@ namespace ALTALIX.neibu.zhanquan.lib
                         {
                             // Each reload builds new ExecItem objects from the files.
                             ExecItem execItem = ExecItem.GetObject(str);
+                            // GetObject gives null for a file it cannot read; that file is passed over.
+                            if (execItem == null) continue;
                             execItem.is_seo = 0;
                             m_BkExecItemList.Enqueue(execItem);
                         }
@@ -149,6 +151,8 @@ namespace ALTALIX.neibu.zhanquan.lib
                         if (str.IndexOf(".seo") != -1)
                         {
                             ExecItem execItem = ExecItem.GetObject(str);
+                            // GetObject gives null for a file it cannot read; that file is passed over.
+                            if (execItem == null) continue;
                             execItem.is_seo = 1;
                             m_BkExecItemList2.Enqueue(execItem);
                         }
@@ -323,13 +327,16 @@ namespace ALTALIX.neibu.zhanquan.lib
                 }
 
 
-                // Once the queue drains, items are reloaded from disk so the work repeats; items
-                // saved on "redo_it" come back in.
-                InitData2();
+                // Once the queue drains and no other worker still runs an item, items are reloaded
+                // from disk so the work repeats; items saved on "redo_it" come back in, each once.
+                lock (lockHelper)
+                {
+                    if (m_BkExecItemList2.Count == 0 && Array.FindAll(doing2, d => d == 1).Length == 1) InitData2();
 
-                // The slot is freed only after the reload. The next timer tick can then start a
-                // new thread for it.
-                doing2[athinx] = 0;
+                    // The slot is freed only after the reload. The next timer tick can then start a
+                    // new thread for it.
+                    doing2[athinx] = 0;
+                }
 
             }
             catch (Exception ex)
@@ -420,11 +427,14 @@ namespace ALTALIX.neibu.zhanquan.lib
                 }
 
 
-                // Once the queue drains, items are reloaded from disk so the work repeats; items
-                // saved on "redo_it" come back in.
-                InitData();
+                // Once the queue drains and no other worker still runs an item, items are reloaded
+                // from disk so the work repeats; items saved on "redo_it" come back in, each once.
+                lock (lockHelper)
+                {
+                    if (m_BkExecItemList.Count == 0 && Array.FindAll(doing, d => d == 1).Length == 1) InitData();
 
-                doing[athinx] = 0;
+                    doing[athinx] = 0;
+                }
 
             }
             catch (Exception ex)

@@ -126,9 +126,10 @@ namespace ALTALIX.neibu.zhanquan.lib
                 {
                     IFormatter formatter = new BinaryFormatter();
                     // FileMode.Create truncates any earlier copy before the new state is written.
-                    System.IO.Stream stream = new System.IO.FileStream(BkExecManager.DataPath + BKStoreFileName, System.IO.FileMode.Create, System.IO.FileAccess.Write, System.IO.FileShare.None);
-                    formatter.Serialize(stream, this);
-                    stream.Close();
+                    using (System.IO.Stream stream = new System.IO.FileStream(BkExecManager.DataPath + BKStoreFileName, System.IO.FileMode.Create, System.IO.FileAccess.Write, System.IO.FileShare.None))
+                    {
+                        formatter.Serialize(stream, this);
+                    }
                 }
             }
             else
@@ -136,9 +137,10 @@ namespace ALTALIX.neibu.zhanquan.lib
                 lock (BkExecer.lockHelper)
                 {
                     IFormatter formatter = new BinaryFormatter();
-                    System.IO.Stream stream = new System.IO.FileStream(BkExecManager.DataPath + BKStoreFileName2, System.IO.FileMode.Create, System.IO.FileAccess.Write, System.IO.FileShare.None);
-                    formatter.Serialize(stream, this);
-                    stream.Close();
+                    using (System.IO.Stream stream = new System.IO.FileStream(BkExecManager.DataPath + BKStoreFileName2, System.IO.FileMode.Create, System.IO.FileAccess.Write, System.IO.FileShare.None))
+                    {
+                        formatter.Serialize(stream, this);
+                    }
                 }
             }
 
@@ -152,9 +154,10 @@ namespace ALTALIX.neibu.zhanquan.lib
             lock (BkExecer.lockHelper)
             {
                 IFormatter formatter = new BinaryFormatter();
-                System.IO.Stream stream = new System.IO.FileStream(BkExecManager.DataPath + BKStoreFileName, System.IO.FileMode.Create, System.IO.FileAccess.Write, System.IO.FileShare.None);
-                formatter.Serialize(stream, this);
-                stream.Close();
+                using (System.IO.Stream stream = new System.IO.FileStream(BkExecManager.DataPath + BKStoreFileName, System.IO.FileMode.Create, System.IO.FileAccess.Write, System.IO.FileShare.None))
+                {
+                    formatter.Serialize(stream, this);
+                }
             }
         }
 
@@ -166,9 +169,10 @@ namespace ALTALIX.neibu.zhanquan.lib
             lock (BkExecer.lockHelper)
             {
                 IFormatter formatter = new BinaryFormatter();
-                System.IO.Stream stream = new System.IO.FileStream(BkExecManager.DataPath + BKStoreFileName2, System.IO.FileMode.Create, System.IO.FileAccess.Write, System.IO.FileShare.None);
-                formatter.Serialize(stream, this);
-                stream.Close();
+                using (System.IO.Stream stream = new System.IO.FileStream(BkExecManager.DataPath + BKStoreFileName2, System.IO.FileMode.Create, System.IO.FileAccess.Write, System.IO.FileShare.None))
+                {
+                    formatter.Serialize(stream, this);
+                }
             }
         }
 
@@ -187,9 +191,10 @@ namespace ALTALIX.neibu.zhanquan.lib
 				BKStoreFileName=string.Format("{0}{1}{2}{3}.bin",m_ExecItemCreateTime.ToString("yyyy-MM-dd HH-mm-ss"),m_ExecItemMethed,m_Op,m_ItemState.ToString());
 			
 				IFormatter formatter=new BinaryFormatter();
-				System.IO.Stream stream=new System.IO.FileStream(BkExecManager.DataPath+BKStoreFileName,System.IO.FileMode.Create,System.IO.FileAccess.Write,System.IO.FileShare.None);
-				formatter.Serialize(stream,this);
-				stream.Close();
+				using (System.IO.Stream stream=new System.IO.FileStream(BkExecManager.DataPath+BKStoreFileName,System.IO.FileMode.Create,System.IO.FileAccess.Write,System.IO.FileShare.None))
+				{
+					formatter.Serialize(stream,this);
+				}
 
 			}
 		}
@@ -203,10 +208,10 @@ namespace ALTALIX.neibu.zhanquan.lib
 			try
 			{
 				IFormatter formatter=new BinaryFormatter();
-				System.IO.Stream stream=new System.IO.FileStream(s,System.IO.FileMode.Open,System.IO.FileAccess.Read,System.IO.FileShare.None);
-				ExecItem obj=(ExecItem)formatter.Deserialize(stream);
-				stream.Close();
-				return obj;
+				using (System.IO.Stream stream=new System.IO.FileStream(s,System.IO.FileMode.Open,System.IO.FileAccess.Read,System.IO.FileShare.None))
+				{
+					return (ExecItem)formatter.Deserialize(stream);
+				}
 			}
 			catch(Exception)
 			{
@@ -314,6 +319,8 @@ namespace ALTALIX.neibu.zhanquan.lib
 					{
 						System.IO.StreamWriter sw = System.IO.File.CreateText(logFile);
 						sw.Close();
+						// The file now exists, so this call writes the message into it.
+						wtlog(msg);
 					}
 				}
 			}

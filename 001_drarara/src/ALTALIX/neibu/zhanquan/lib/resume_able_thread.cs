@@ -189,26 +189,27 @@ namespace ALTALIX.neibu.zhanquan.lib
                            
                             string TARGET_DIR = Application.StartupPath + @"\..\index\";
 
-                            // The IndexWriter needs the index write lock, so any lock already on
-                            // the directory is removed first.
+                            // The IndexWriter needs the index write lock, so it waits while
+                            // another writer holds it.
                             Lucene.Net.Store.Directory dire2 = Lucene.Net.Store.FSDirectory.Open(TARGET_DIR);
-                            if (IndexWriter.IsLocked(dire2))
+                            while (IndexWriter.IsLocked(dire2))
                             {
-                                IndexWriter.Unlock(dire2); 
+                                Thread.Sleep(100);
                             }
 
 
-                            IndexWriter writer = new IndexWriter(dire2, new IndexWriterConfig(Lucene.Net.Util.LuceneVersion.LUCENE_48, null) { OpenMode = OpenMode.APPEND });
-                            // Index documents carry the fd_infopages id in field "id".
-                            Term dterm = new Term("id", d404p.Rows[i_cur_row_index]["id"].ToString());
-                            writer.DeleteDocuments(dterm);
-                            writer.Dispose();
+                            using (IndexWriter writer = new IndexWriter(dire2, new IndexWriterConfig(Lucene.Net.Util.LuceneVersion.LUCENE_48, null) { OpenMode = OpenMode.APPEND }))
+                            {
+                                // Index documents carry the fd_infopages id in field "id".
+                                Term dterm = new Term("id", d404p.Rows[i_cur_row_index]["id"].ToString());
+                                writer.DeleteDocuments(dterm);
+                            }
                         }
                         catch { }
                         }
 
                         // Counts every miss, not only deletions.
-                        resume_able_thread.c404++;
+                        Interlocked.Increment(ref resume_able_thread.c404);
 
                         i_count404++;
 
@@ -387,8 +388,8 @@ namespace ALTALIX.neibu.zhanquan.lib
                             lock (resume_able_thread.lockHelper3)
                             {
 
-                                // Any exception sets 0 and shows a message box. The box blocks
-                                // this worker thread until it is closed.
+                                // Any exception keeps 1, so the site is not purged, and shows a
+                                // message box. The box blocks this worker thread until it is closed.
                                 is_mubiaozhan = resume_able_thread.refwin.dranelor_panduan_is_mohu_mubiao_zhan(t2, dwebs.Rows[i_cur_row_index]["lanmu_id"].ToString(), url);
 
                             }
@@ -396,7 +397,7 @@ namespace ALTALIX.neibu.zhanquan.lib
                         }
                         catch (Exception ea)
                         {
-                            is_mubiaozhan = 0;
+                            is_mubiaozhan = 1;
                             MessageBox.Show(ea.Message+ea.StackTrace);
                         }
 
@@ -419,7 +420,7 @@ namespace ALTALIX.neibu.zhanquan.lib
                                 talneno_jiankong404page_thread_by_ticks_class.dataout_interrup_event("[jiankonggaiban_thread " + cached_thread_id.ToString() + "] 已改版-->" + url, "machine_txtout");
                             }
                             catch { }
-                            resume_able_thread.cgaiban++;
+                            Interlocked.Increment(ref resume_able_thread.cgaiban);
 
                             // Pages, then urls, then the site row are deleted. After that, index
                             // documents whose "webid" field matches are removed.
@@ -433,15 +434,15 @@ namespace ALTALIX.neibu.zhanquan.lib
                                 {
                                     string TARGET_DIR = Application.StartupPath + @"\..\index\";
                                     Lucene.Net.Store.Directory dire2 = Lucene.Net.Store.FSDirectory.Open(TARGET_DIR);
-                                    if (IndexWriter.IsLocked(dire2))
+                                    while (IndexWriter.IsLocked(dire2))
                                     {
-                                        IndexWriter.Unlock(dire2); 
+                                        Thread.Sleep(100);
                                     }
-                                    IndexWriter writer = new IndexWriter(dire2, new IndexWriterConfig(Lucene.Net.Util.LuceneVersion.LUCENE_48, null) { OpenMode = OpenMode.APPEND });
-                                    
-                                    Term dterm = new Term("webid", dwebs.Rows[i_cur_row_index]["id"].ToString());
-                                    writer.DeleteDocuments(dterm);
-                                    writer.Dispose();
+                                    using (IndexWriter writer = new IndexWriter(dire2, new IndexWriterConfig(Lucene.Net.Util.LuceneVersion.LUCENE_48, null) { OpenMode = OpenMode.APPEND }))
+                                    {
+                                        Term dterm = new Term("webid", dwebs.Rows[i_cur_row_index]["id"].ToString());
+                                        writer.DeleteDocuments(dterm);
+                                    }
                                 }
                             }
                             catch { }
