@@ -609,14 +609,14 @@ namespace ALTALIX.neibu.zhanquan.lib
             BkExecer.tnum = tnum;
             BkExecer.init_DoBkExec();
 
-            talneno_jiankong404page_thread_by_ticks_class[] agent_decision_engine = new talneno_jiankong404page_thread_by_ticks_class[tnum];
+            talneno_jiankong404page_thread_by_ticks_class[] jiankong404_tasks = new talneno_jiankong404page_thread_by_ticks_class[tnum];
 
             for (int i = 0; i <= tnum - 1; i++)
             {
-                agent_decision_engine[i] = new talneno_jiankong404page_thread_by_ticks_class();
-                agent_decision_engine[i].cached_thread_id = i;
-                agent_decision_engine[i].mythreadname = "jiankong404_thread_" + i.ToString();
-                new ExecItem(agent_decision_engine[i], "_1", null, "jiankong404_thread_" + i.ToString(), "", false, 0);
+                jiankong404_tasks[i] = new talneno_jiankong404page_thread_by_ticks_class();
+                jiankong404_tasks[i].cached_thread_id = i;
+                jiankong404_tasks[i].mythreadname = "jiankong404_thread_" + i.ToString();
+                new ExecItem(jiankong404_tasks[i], "_1", null, "jiankong404_thread_" + i.ToString(), "", false, 0);
             }
 
             //页面检测task
@@ -625,14 +625,14 @@ namespace ALTALIX.neibu.zhanquan.lib
             // tnum=12 gives 8.
             if (cached_tn_gaiban < 1) cached_tn_gaiban = 1;
             if (cached_tn_gaiban > 8) cached_tn_gaiban = 8;
-            talneno_jiankong404page_thread_by_ticks_class[] agent_decision_engine2 = new talneno_jiankong404page_thread_by_ticks_class[cached_tn_gaiban];
+            talneno_jiankong404page_thread_by_ticks_class[] gaiban_tasks = new talneno_jiankong404page_thread_by_ticks_class[cached_tn_gaiban];
 
             for (int j = 0; j <= cached_tn_gaiban - 1; j++)
             {
-                agent_decision_engine2[j] = new talneno_jiankong404page_thread_by_ticks_class();
-                agent_decision_engine2[j].cached_thread_id = j;
-                agent_decision_engine2[j].mythreadname = "jiankong404_thread_" + j.ToString();
-                new ExecItem(agent_decision_engine2[j], "_1", null, "jiankong404_thread_" + j.ToString(), "", false, 1);
+                gaiban_tasks[j] = new talneno_jiankong404page_thread_by_ticks_class();
+                gaiban_tasks[j].cached_thread_id = j;
+                gaiban_tasks[j].mythreadname = "jiankong404_thread_" + j.ToString();
+                new ExecItem(gaiban_tasks[j], "_1", null, "jiankong404_thread_" + j.ToString(), "", false, 1);
             }
 
 
