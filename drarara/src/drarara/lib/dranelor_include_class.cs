@@ -106,10 +106,7 @@ namespace drarara.lib
         /// </summary>
         public DataTable zz_exe_Sql_table(string sqla)
         {
-            DataTable odt = new DataTable();
-            odt = DbHelper.ExecuteTable(CommandType.Text, sqla, (DbParameter[])null);
-
-            return odt;
+            return DbHelper.ExecuteTable(CommandType.Text, sqla, null);
         }
 
 
@@ -121,21 +118,14 @@ namespace drarara.lib
         /// </summary>
         public int zz_exe_Sql_get_count(string sqla)
         {
-            DataTable odt = new DataTable();
-            // The table built above is discarded and replaced by the one ExecuteTable returns.
-            odt = DbHelper.ExecuteTable(CommandType.Text, sqla, (DbParameter[])null);
-
-
-
-
-            return odt.Rows.Count;
+            return DbHelper.ExecuteTable(CommandType.Text, sqla, null).Rows.Count;
         }
 
 
 
         public void zz_exe_Sql_noquery(string sqla)
         {
-            DbHelper.ExecuteNonQuery(CommandType.Text, sqla, (DbParameter[])null);
+            DbHelper.ExecuteNonQuery(CommandType.Text, sqla, null);
         }
 
     }

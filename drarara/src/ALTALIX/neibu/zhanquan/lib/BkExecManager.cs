@@ -315,11 +315,11 @@ namespace ALTALIX.neibu.zhanquan.lib
                         //删了不管了
                         if (ret_state == "del_me")
                         {
-                            ei.FinishBkExec(true, (ret_state).ToString());
+                            ei.FinishBkExec(true, ret_state);
                         }
                         if (ret_state == "0")
                         {
-                            ei.FinishBkExec(false, (ret_state).ToString());
+                            ei.FinishBkExec(false, ret_state);
                         }
 
                     }
@@ -415,11 +415,11 @@ namespace ALTALIX.neibu.zhanquan.lib
                         //删了不管了
                         if (ret_state == "del_me")
                         {
-                            ei.FinishBkExec(true, (ret_state).ToString());
+                            ei.FinishBkExec(true, ret_state);
                         }
                         if (ret_state == "0")
                         {
-                            ei.FinishBkExec(false, (ret_state).ToString());
+                            ei.FinishBkExec(false, ret_state);
                         }
 
                     }

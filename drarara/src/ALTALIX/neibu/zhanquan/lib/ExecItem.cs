@@ -184,7 +184,6 @@ namespace ALTALIX.neibu.zhanquan.lib
 		{
 			lock(BkExecer.lockHelper)
 			{
-				string filepath=AppDomain.CurrentDomain.BaseDirectory;
 				// This renames BKStoreFileName, so later saves and FinishBkExec use this name
 				// instead of the runtime_dat_ one. Hyphens are used because Windows file names
 				// cannot contain colons.

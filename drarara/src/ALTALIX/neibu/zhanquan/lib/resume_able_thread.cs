@@ -279,10 +279,10 @@ namespace ALTALIX.neibu.zhanquan.lib
         {
 
             Thread.Sleep(1);
-            lock (ALTALIX.neibu.zhanquan.lib.resume_able_thread.lockHelper2)
+            lock (resume_able_thread.lockHelper2)
             {
                 // The surrounding commas keep id 5 from matching inside 15.
-                if (ALTALIX.neibu.zhanquan.lib.resume_able_thread.cached_ing_id_list2.IndexOf("," + id + ",") != -1)
+                if (resume_able_thread.cached_ing_id_list2.IndexOf("," + id + ",") != -1)
                 {
                     return true;
                 }
@@ -302,9 +302,9 @@ namespace ALTALIX.neibu.zhanquan.lib
         {
 
             Thread.Sleep(1);
-            lock (ALTALIX.neibu.zhanquan.lib.resume_able_thread.lockHelper)
+            lock (resume_able_thread.lockHelper)
             {
-                if (ALTALIX.neibu.zhanquan.lib.resume_able_thread.cached_ing_id_list.IndexOf("," + id + ",") != -1)
+                if (resume_able_thread.cached_ing_id_list.IndexOf("," + id + ",") != -1)
                 {
                     return true;
                 }
@@ -373,8 +373,7 @@ namespace ALTALIX.neibu.zhanquan.lib
                     try { talneno_jiankong404page_thread_by_ticks_class.dataout_interrup_event("[jiankonggaiban_thread " + cached_thread_id.ToString() + "] 打开完成-->" + url, "machine_txtout"); }
                     catch { }
 
-                    GetRemoteObj g2 = new GetRemoteObj();
-                    string t2 = g2.t2_get_title(cont_t);
+                    string t2 = getro.t2_get_title(cont_t);
                     // The default of 1 means unchanged, so a failed fetch or an empty title never
                     // purges a site.
                     int is_mubiaozhan = 1;
